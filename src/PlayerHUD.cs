@@ -11,10 +11,7 @@ public class PlayerHUD : MonoBehaviour {
 	public Texture2D health;
 	public Texture2D back;
 	private PlayerState pState;
-	/// <summary>
-	/// Each kill adds one, so the first kill shows 0.
-	/// </summary>
-	public int myScore = -1;
+	public int myScore = 0;
 	
 	
 	// Use this for initialization
