@@ -66,12 +66,12 @@ public static class Program {
 		GameObject plane = Make("CollisionPlane", "Untagged", 0, 0, 2, camera);
 		Add<CollisionPlaneBehavior>(plane);
 		plane.AddComponent<AudioSource>();
-		plane.AddComponent<Collider>().size = new Vector3(6, 3, 0.1f);
+		plane.AddComponent<Collider>().size = new Vector3(8, 6, 0.1f);
 		Make("HitAnimation", "HitAnimation", 0, 0, 2, camera).AddComponent<ParticleEmitter>();
 
 		Make("RockSet", "rockset", 0, 0, 0).AddComponent<RockSetBehavior>();
 		for (int i = 1; i <= 3; i++) {
-			GameObject rock = Make("Rock" + i, "Rock" + i, 3 * i - 6, -2.5f, 6);
+			GameObject rock = Make("Rock" + i, "Rock" + i, 3 * i - 6, -4, 6);
 			Add<RockBehavior>(rock);
 			rock.AddComponent<Rigidbody>();
 			rock.AddComponent<Collider>().size = new Vector3(1, 1, 1);
