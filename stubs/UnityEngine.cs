@@ -57,9 +57,9 @@ namespace UnityEngine {
 				foreach (MonoBehaviour b in Behaviours()) if (b.started) b.Call(method);
 			}
 			Physics();
+			timers.RemoveAll(t => t.behaviour.gameObject.destroyed);
 			foreach (Timer t in timers.ToArray()) {
-				if (t.behaviour.gameObject.destroyed) timers.Remove(t);
-				if (t.at > frame || t.behaviour.gameObject.destroyed) continue;
+				if (t.at > frame) continue;
 				if (t.every > 0) t.at += t.every; else timers.Remove(t);
 				t.behaviour.Call(t.method);
 			}
