@@ -105,7 +105,8 @@ public class AttackDroidBehavior : MonoBehaviour {
 	
 	void OnTriggerEnter (Collider other) 
 	{
-		if(other.tag.Contains("Rock") || other.tag.Contains("Blade"))
+		// A droid that already exploded scores and explodes no more until it respawns.
+		if(!exploding && (other.tag.Contains("Rock") || other.tag.Contains("Blade")))
 		{
 			GameObject.FindGameObjectWithTag("MainCamera").GetComponent<PlayerHUD>().myScore++;
 			

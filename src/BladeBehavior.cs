@@ -25,6 +25,8 @@ public class BladeBehavior : MonoBehaviour {
 	 * Number stuff so the laser grows until it's ready to retract and then retract
 	 **/
 	public void Open () {
+		// A close less than a second ago leaves StopParticles pending.
+		CancelInvoke("StopParticles");
 		if(!particleEmitter.emit) particleEmitter.emit = true;
 		if(!renderer.enabled) renderer.enabled = true;
 		// The half-second delay lets the blade first grow with the emitter's starting energy

@@ -53,7 +53,7 @@ public class KHandsMovement : MonoBehaviour {
 
 			// Subtracting the distance already moved stops the offset from adding up again each
 			// frame.
-			transform.Translate(diffPos - (cPos - initialPos));
+			transform.Translate(diffPos - (cPos - initialPos), Space.World);
 
 			// With scaleFactor 5, a height difference of 0.1 gives 0.1 * 5 * 20 = 10 degrees about
 			// X.

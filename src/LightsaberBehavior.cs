@@ -67,6 +67,8 @@ public class LightsaberBehavior : MonoBehaviour {
 	 **/
 	public void ShowSaber() {
 		if(!isShown) {
+			// A hide with the blades on leaves HideHilt pending for a second.
+			CancelInvoke("HideHilt");
 			isShown = true;
 			ShowHilt();
 			On();

@@ -80,8 +80,8 @@ public class PlayerState : MonoBehaviour {
 			}
 			else
 			{
-				// One bolt per cast. Releasing the cast destroys the bolt and explodes whichever
-				// droid is closest at that moment.
+				// One bolt per cast. Releasing the cast destroys the bolt and explodes the bolt's
+				// target, unless that droid already exploded.
 				if(!shocked && kui.GetComponent<KUInterface>().IsSpellCast() && GetClosestAttackDroid() != null)
 				{
 					startLightning(GetClosestAttackDroid());
@@ -91,9 +91,12 @@ public class PlayerState : MonoBehaviour {
 				{
 					Destroy(GameObject.FindGameObjectWithTag("lightning"));
 					
-					GameObject myLightning = GetClosestAttackDroid();
-					myLightning.GetComponent<AttackDroidBehavior>().Explode();
-					GameObject.FindGameObjectWithTag("MainCamera").GetComponent<PlayerHUD>().myScore++;
+					GameObject myLightning = LightningPrefab.GetComponent<LightningBolt>().target.gameObject;
+					if(myLightning.GetComponent<AttackDroidBehavior>().available)
+					{
+						myLightning.GetComponent<AttackDroidBehavior>().Explode();
+						GameObject.FindGameObjectWithTag("MainCamera").GetComponent<PlayerHUD>().myScore++;
+					}
 					shocked = false;
 				}
 			

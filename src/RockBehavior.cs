@@ -111,9 +111,9 @@ public class RockBehavior : MonoBehaviour {
 			transform.position = startPosition;
 		}
 	
-		//if the rock is not currently being thrown, set up direction/velocities/alphas/sounds
+		//else, if the rock is not currently being thrown, set up direction/velocities/alphas/sounds
 		//to be thrown at the closest attack droid
-		if(!throwing) {
+		else if(!throwing) {
 			pickingUp = false;
 			available = false;
 			throwing = true;

@@ -51,6 +51,13 @@ public class RockSetBehavior : MonoBehaviour {
 			currentRock = rock1;
 			return currentRock;
 		}
+		// The current rock and the next are both taken, so the third is the next in order.
+		foreach(GameObject rock in new GameObject[] {rock1, rock2, rock3}) {
+			if(rock.GetComponent<RockBehavior>().available) {
+				currentRock = rock;
+				return currentRock;
+			}
+		}
 		return null;
 	}
 	//---------------------------------------------------------------------------------------------------------------

@@ -9,7 +9,7 @@ using N = System.Numerics;
 
 namespace UnityEngine {
 	public enum KeyCode { A, S, G, H, LeftArrow, RightArrow, UpArrow, DownArrow, Escape }
-	public enum Space { Self }
+	public enum Space { Self, World }
 
 	public static class Engine {
 		internal static readonly List<GameObject> scene = new List<GameObject>();
@@ -73,6 +73,8 @@ namespace UnityEngine {
 		internal static void Invoke(MonoBehaviour b, string method, float time, float every) {
 			timers.Add(new Timer { behaviour = b, method = method, at = frame + Frames(time), every = Frames(every) });
 		}
+
+		internal static void CancelInvoke(MonoBehaviour b, string method) { timers.RemoveAll(t => t.behaviour == b && t.method == method); }
 
 		static int Frames(float seconds) { return (int)Math.Round(seconds / Time.deltaTime); }
 
@@ -289,7 +291,7 @@ namespace UnityEngine {
 
 		public Vector3 forward { get { return Turned(Vector3.forward); } }
 
-		public void Translate(Vector3 translation, Space relativeTo = Space.Self) { position += Turned(translation); }
+		public void Translate(Vector3 translation, Space relativeTo = Space.Self) { position += relativeTo == Space.World ? translation : Turned(translation); }
 
 		public void Rotate(Vector3 eulers) {
 			rotation = new Quaternion(rot * N.Quaternion.CreateFromYawPitchRoll(Radians(eulers.y), Radians(eulers.x), Radians(eulers.z)));
@@ -372,6 +374,7 @@ namespace UnityEngine {
 
 		public void Invoke(string methodName, float time) { Engine.Invoke(this, methodName, time, 0); }
 		public void InvokeRepeating(string methodName, float time, float repeatRate) { Engine.Invoke(this, methodName, time, repeatRate); }
+		public void CancelInvoke(string methodName) { Engine.CancelInvoke(this, methodName); }
 
 		// The engine calls a script's methods by name, private ones too.
 		internal void Call(string method, params object[] args) {

@@ -61,6 +61,15 @@ public class GameTests {
 		Assert.False(Available(target));
 		Assert.Equal(1, Score());
 		Assert.Null(Find("lightning"));
+		// Once the target has exploded on its own, a release explodes no other droid, nor fails when none is left.
+		Run("hands -0.2 -0.3 0 0.2 0.8 -0.5");
+		Player().GetClosestAttackDroid().transform.position = new Vector3(0, 0, 3.9f);
+		Run("wait 0.02", LightningPose);
+		Assert.Equal(2, Logged("AttackDroid explodes"));
+		Run("hands -0.2 -0.3 0 0.2 0.8 -0.5");
+		foreach (GameObject droid in Droids()) droid.transform.position = new Vector3(0, 0, 3.9f);
+		Run("wait 0.02", LightningPose);
+		Assert.Equal(1, Score());
 	}
 
 	[Fact]
@@ -140,6 +149,12 @@ public class GameTests {
 		droids[7].transform.position = new Vector3(0, 1.2f, 5.5f);
 		Run("wait 0.02");
 		Assert.Equal(1, Score());
+		// Touching the blade again while it drifts skyward scores nothing more.
+		droids[7].transform.position = new Vector3(0, 30, 5.5f);
+		Run("wait 0.02");
+		droids[7].transform.position = new Vector3(0, 1.2f, 5.5f);
+		Run("wait 0.02");
+		Assert.Equal(1, Score());
 		AttackDroidBehavior shooter = droids[0].GetComponent<AttackDroidBehavior>();
 		// Bullets fly from the first droid's sphere to the camera; from here they cross Blade1.
 		Find("GreenSphere").transform.position = new Vector3(0, 9.6f, 60);
@@ -181,6 +196,8 @@ public class GameTests {
 		Assert.True(hands.position == new Vector3(-0.5f, 1, 0));
 		Run("hands -0.1 0.3 -0.2 0.3 0.2 -0.2");
 		Assert.Equal(10, hands.eulerAngles.x, 3);
+		Run("hands -0.1 0.3 -0.2 0.3 0.2 0");
+		Assert.True(hands.position == new Vector3(-0.5f, 1.25f, 0.5f));
 	}
 
 	[Fact]
