@@ -81,17 +81,17 @@ public class AttackDroidBehavior : MonoBehaviour {
 			//get the direction from the start of the raycast to the desired point in space
 			Vector3 direction = Camera.main.ScreenToWorldPoint(new Vector3(Screen.width/2, Screen.height/2, 0)) - greenSphere.transform.position;
 		
-			GameObject temp = Instantiate(laserBullet, greenSphere.transform.position, laserBullet.transform.rotation) as GameObject;
+			GameObject bullet = Instantiate(laserBullet, greenSphere.transform.position, laserBullet.transform.rotation) as GameObject;
 			
 			audio.PlayOneShot(Bulletfire, 0.6f);
 			
-			Rigidbody T = temp.GetComponent<Rigidbody>();                                  
-			T.velocity = Vector3.zero;                                                    
-			T.angularVelocity = Vector3.zero;                                           
-			T.useGravity = false;                                                       
+			Rigidbody rb = bullet.GetComponent<Rigidbody>();                                  
+			rb.velocity = Vector3.zero;                                                    
+			rb.angularVelocity = Vector3.zero;                                           
+			rb.useGravity = false;                                                       
 			// The direction is not normalised, so the force grows with distance to the target
 			// point.
-			T.AddForce(direction * bulletSpeed); 
+			rb.AddForce(direction * bulletSpeed); 
 		}
 	}
 	

@@ -91,10 +91,10 @@ public class PlayerState : MonoBehaviour {
 				{
 					Destroy(GameObject.FindGameObjectWithTag("lightning"));
 					
-					GameObject myLightning = LightningPrefab.GetComponent<LightningBolt>().target.gameObject;
-					if(myLightning.GetComponent<AttackDroidBehavior>().available)
+					GameObject shockedDroid = LightningPrefab.GetComponent<LightningBolt>().target.gameObject;
+					if(shockedDroid.GetComponent<AttackDroidBehavior>().available)
 					{
-						myLightning.GetComponent<AttackDroidBehavior>().Explode();
+						shockedDroid.GetComponent<AttackDroidBehavior>().Explode();
 						GameObject.FindGameObjectWithTag("MainCamera").GetComponent<PlayerHUD>().myScore++;
 					}
 					shocked = false;
@@ -273,9 +273,9 @@ public class PlayerState : MonoBehaviour {
 		// The bolt starts 3 units along the ray through the screen centre, measured from the near
 		// clip plane.
 		Vector3 point = new Vector3(myCam.pixelWidth/2, myCam.pixelHeight/2, myCam.nearClipPlane);
-		Ray me = myCam.ScreenPointToRay(point);
+		Ray ray = myCam.ScreenPointToRay(point);
 
-		Vector3 startPos = me.origin + me.direction * 3; 
+		Vector3 startPos = ray.origin + ray.direction * 3; 
 		// The target is set on the prefab before Instantiate, so the new copy starts with it.
 		LightningPrefab.GetComponent<LightningBolt>().target = target.transform;
 		GameObject L = Instantiate(LightningPrefab, startPos, myCam.transform.rotation) as GameObject;
@@ -285,9 +285,9 @@ public class PlayerState : MonoBehaviour {
 	{
 		Camera myCam = Camera.mainCamera;
 		Vector3 point = new Vector3(myCam.pixelWidth/2, myCam.pixelHeight/2, myCam.nearClipPlane);
-		Ray me = myCam.ScreenPointToRay(point);
+		Ray ray = myCam.ScreenPointToRay(point);
 
-		Vector3 startPos = me.origin + me.direction * 3; 
+		Vector3 startPos = ray.origin + ray.direction * 3; 
 		GameObject FP = Instantiate(ForcePushPrefab, startPos, myCam.transform.rotation) as GameObject;
 	}
 	
@@ -298,12 +298,12 @@ public class PlayerState : MonoBehaviour {
 	public GameObject GetClosestAttackDroid()
 	{
 		Vector3 closest = new Vector3(0,0,0);
-		GameObject[] temp = GameObject.FindGameObjectsWithTag("AttackDroid");
+		GameObject[] attackDroids = GameObject.FindGameObjectsWithTag("AttackDroid");
 		
 		GameObject newClosest = null;
 		
 		float distance = Mathf.Infinity;
-			foreach(GameObject droid in temp)
+			foreach(GameObject droid in attackDroids)
 			{
 				AttackDroidBehavior att = droid.GetComponent<AttackDroidBehavior>();
 				if(att.available)
