@@ -196,7 +196,7 @@ public class PlayerState : MonoBehaviour {
 				stateJustChanged = false;
 				Vector3 cp = Camera.main.transform.position;
 				// The saber spawns 5 units from the camera along world Z, with no rotation.
-				GameObject S = Instantiate(LightSaberPrefab, new Vector3(cp.x,cp.y, cp.z + 5), new Quaternion(0f,0f,0f,1.0f)) as GameObject;
+				Instantiate(LightSaberPrefab, new Vector3(cp.x,cp.y, cp.z + 5), new Quaternion(0f,0f,0f,1.0f));
 			}
 			
 			if(tempSaber != null && saberStart)
@@ -278,7 +278,7 @@ public class PlayerState : MonoBehaviour {
 		Vector3 startPos = ray.origin + ray.direction * 3; 
 		// The target is set on the prefab before Instantiate, so the new copy starts with it.
 		LightningPrefab.GetComponent<LightningBolt>().target = target.transform;
-		GameObject L = Instantiate(LightningPrefab, startPos, myCam.transform.rotation) as GameObject;
+		Instantiate(LightningPrefab, startPos, myCam.transform.rotation);
 	}
 	
 	void startForcePush()
@@ -288,7 +288,7 @@ public class PlayerState : MonoBehaviour {
 		Ray ray = myCam.ScreenPointToRay(point);
 
 		Vector3 startPos = ray.origin + ray.direction * 3; 
-		GameObject FP = Instantiate(ForcePushPrefab, startPos, myCam.transform.rotation) as GameObject;
+		Instantiate(ForcePushPrefab, startPos, myCam.transform.rotation);
 	}
 	
 	/// <summary>
@@ -297,7 +297,6 @@ public class PlayerState : MonoBehaviour {
 	/// </summary>
 	public GameObject GetClosestAttackDroid()
 	{
-		Vector3 closest = new Vector3(0,0,0);
 		GameObject[] attackDroids = GameObject.FindGameObjectsWithTag("AttackDroid");
 		
 		GameObject newClosest = null;
@@ -311,7 +310,6 @@ public class PlayerState : MonoBehaviour {
 					if(Vector3.Distance(droid.transform.position, this.transform.position) < distance)
 					{
 						distance = Vector3.Distance(droid.transform.position, this.transform.position);
-						closest = droid.transform.position - this.transform.position;
 						newClosest = droid;
 					}
 				}
