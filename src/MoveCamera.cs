@@ -42,8 +42,7 @@ public class MoveCamera : MonoBehaviour {
 	
 	void OnGUI()
 	{
-		// The shift halves the leftover width to centre the 300-pixel label; at 1280 wide, x =
-		// 490.
-		GUI.Label(new Rect((Screen.width - 300) >> 1, Screen.height - 100, 300, 100), "Use the arrow keys to move the camera");
+		// Half the leftover width centres the 300-pixel label; at 1280 wide, x = 490.
+		GUI.Label(new Rect((Screen.width - 300) / 2, Screen.height - 100, 300, 100), "Use the arrow keys to move the camera");
 	}
 }

@@ -196,7 +196,7 @@ public class PlayerState : MonoBehaviour {
 				stateJustChanged = false;
 				Vector3 cp = Camera.main.transform.position;
 				// The saber spawns 5 units from the camera along world Z, with no rotation.
-				Instantiate(LightSaberPrefab, new Vector3(cp.x,cp.y, cp.z + 5), new Quaternion(0f,0f,0f,1.0f));
+				Instantiate(LightSaberPrefab, new Vector3(cp.x,cp.y, cp.z + 5), Quaternion.identity);
 			}
 			
 			if(tempSaber != null && saberStart)

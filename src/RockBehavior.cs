@@ -166,7 +166,7 @@ public class RockBehavior : MonoBehaviour {
 	
 	//------------ Look for the closest attack droid and return the direction towards it ------------------
 	public Vector3 GetClosestAttackDroidDirection() {
-		Vector3 dir = new Vector3(0,0,0);
+		Vector3 dir = Vector3.zero;
 		GameObject[] attackDroids = GameObject.FindGameObjectsWithTag("AttackDroid");
 		
 		// Only droids flagged available are targets; returns zero when none exist.

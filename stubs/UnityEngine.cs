@@ -175,8 +175,8 @@ namespace UnityEngine {
 	public struct Quaternion {
 		internal N.Quaternion q;
 
-		public Quaternion(float x, float y, float z, float w) { q = new N.Quaternion(x, y, z, w); }
 		internal Quaternion(N.Quaternion q) { this.q = q; }
+		public static Quaternion identity { get { return new Quaternion(N.Quaternion.Identity); } }
 	}
 
 	public struct Ray {
